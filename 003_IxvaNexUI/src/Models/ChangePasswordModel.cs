@@ -1,0 +1,21 @@
+using BLL.MainProvider;
+using BLL.Messages.HubMessages.Actions;
+using BLL.Messages.HubMessages.Actions.Responses;
+using HubBase;
+using System.Windows;
+
+namespace IxvaNex.UI.Models
+{
+	/// <summary>
+	/// Holds the entered passwords; ChangePassword does nothing yet.
+	/// </summary>
+	public class ChangePasswordModel
+	{
+		public string OldPassword { get; set; }
+		public string NewPassword { get; set; }
+
+		public void ChangePassword()
+		{
+		}
+	}
+}
