@@ -57,9 +57,10 @@ namespace ALREVIO.MacLibrary.Files
 		#endregion
 
 
-		public void WipeFreeSpace (List<Tuple<FileInfo, long>> wipeItems, OverwriteAlgorithm overwriteAlgorithm)
+		public void WipeFreeSpace (List<Tuple<FileInfo, long>> wipeItems, OverwriteAlgorithm overwriteAlgorithm, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			foreach (Tuple<FileInfo, long> wipeItem in wipeItems) {
+				cancellationToken.ThrowIfCancellationRequested ();
 				// The stored size, not the file's current length, sets how many bytes are
 				// overwritten. needRemove is false so the files stay until the loop below.
 				Delete (wipeItem.Item1, overwriteAlgorithm, false, wipeItem.Item2, false);
@@ -77,15 +78,16 @@ namespace ALREVIO.MacLibrary.Files
 			}
 		}
 
-		public void Delete (List<object> items, OverwriteAlgorithm overwriteAlgorithm, bool removeLocked, bool needRemove)
+		public void Delete (List<object> items, OverwriteAlgorithm overwriteAlgorithm, bool removeLocked, bool needRemove, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			foreach (object item in items) {
+				cancellationToken.ThrowIfCancellationRequested ();
 				if (item is FileInfo) {
-					Delete (item as FileInfo, overwriteAlgorithm, removeLocked, needRemove);
+					Delete (item as FileInfo, overwriteAlgorithm, removeLocked, needRemove, cancellationToken);
 				} else {
 					// Here false fills isSpecialFolder, so each listed folder is itself removed
 					// once emptied. needRemove applies only to files.
-					Delete (item as DirectoryInfo, overwriteAlgorithm, removeLocked, false);
+					Delete (item as DirectoryInfo, overwriteAlgorithm, removeLocked, false, cancellationToken);
 				}
 			}
 
@@ -95,7 +97,7 @@ namespace ALREVIO.MacLibrary.Files
 		}
 
 		/// <summary>
-		/// A missing folder counts as success. Any exception is logged and yields false.
+		/// A missing folder counts as success. Any exception but a cancel is logged and yields false.
 		/// </summary>
 		public bool Delete (DirectoryInfo directory, OverwriteAlgorithm overwriteAlgorithm, bool removeLocked, bool isSpecialFolder = false, CancellationToken cancellationToken = default(CancellationToken))
 		{
@@ -111,11 +113,11 @@ namespace ALREVIO.MacLibrary.Files
 				directory.Attributes = FileAttributes.Normal;
 
 				foreach (FileInfo file in directory.GetFiles()) {
-					Delete (file, overwriteAlgorithm, removeLocked, true);
+					Delete (file, overwriteAlgorithm, removeLocked, true, cancellationToken);
 				}
 
 				foreach (DirectoryInfo subDirectory in directory.GetDirectories()) {
-					Delete (subDirectory, overwriteAlgorithm, removeLocked, false);
+					Delete (subDirectory, overwriteAlgorithm, removeLocked, false, cancellationToken);
 				}
 
 				// Special folders are emptied but kept. A folder that still holds files is also
@@ -129,7 +131,7 @@ namespace ALREVIO.MacLibrary.Files
 				}
 
 				return true;
-			} catch (Exception ex) {
+			} catch (Exception ex) when (!(ex is OperationCanceledException)) {
 				ProgramShell.ProgramShell.EchoToLog (ex);
 				return false;
 			}
@@ -137,6 +139,7 @@ namespace ALREVIO.MacLibrary.Files
 
 		public bool Delete (FileInfo file, OverwriteAlgorithm overwriteAlgorithm, bool removeLocked, bool needRemove, CancellationToken cancellationToken = default(CancellationToken))
 		{
+			cancellationToken.ThrowIfCancellationRequested ();
 			file.Refresh ();
 
 			if (!file.Exists) {
