@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using ALREVIO.MacLibrary.Files;
 using ALREVIO.ProgramShell.Helpers;
+using ALREVIO.WinLibrary;
+using ALREVIO.WinLibrary.Files;
 
 namespace Example
 {
@@ -16,12 +18,34 @@ namespace Example
 	{
 		static int Main (string[] args)
 		{
-			if (args.Length < 2) {
+			if (args.Length < 1 || (args.Length < 2 && args [0] != "browsers")) {
 				Console.WriteLine ("usage: Example.exe shred ALGORITHM PATH...");
 				Console.WriteLine ("       Example.exe wipe ALGORITHM FOLDER SIZE...");
 				Console.WriteLine ("       Example.exe icns FILE.icns FILE.png");
+				Console.WriteLine ("       Example.exe browsers");
+				Console.WriteLine ("       Example.exe clean ALGORITHM BROWSER");
 				Console.WriteLine ("ALGORITHM: " + string.Join (", ", Enum.GetNames (typeof(OverwriteAlgorithm))));
+				Console.WriteLine ("BROWSER: " + string.Join (", ", Enum.GetNames (typeof(Browser))));
 				return 2;
+			}
+
+			// Every kind of data, in megabytes: temporary files, history, cookies, downloads, forms;
+			// for the chat client the chats and the received files.
+			var everything = new BrowserCleanerInfo {
+				CleanTemporary = true, CleanHistory = true, CleanCookie = true, CleanDownloads = true, CleanForm = true,
+				CleanSkypeChat = true, CleanSkypeReceivedFiles = true
+			};
+			if (args [0] == "browsers") {
+				Console.WriteLine ("found: " + string.Join (", ", BrowserCleaner.FindBrowsers ()));
+				foreach (Browser browser in Enum.GetValues (typeof(Browser))) {
+					if (browser != Browser.Skype || BrowserCleaner.IsSkypeInstalled ()) {
+						double[] sizes = BrowserCleaner.GetSizeInfo (browser, everything);
+						if (sizes != null) {
+							Console.WriteLine ("{0}: {1} MB", browser, string.Join (" ", sizes));
+						}
+					}
+				}
+				return 0;
 			}
 
 			if (args [0] == "icns") {
@@ -37,7 +61,7 @@ namespace Example
 			}
 
 			var algorithm = (OverwriteAlgorithm)Enum.Parse (typeof(OverwriteAlgorithm), args [1], true);
-			var shreder = new MacFileShreder ();
+			var shreder = new WinFileShreder ();
 			shreder.OnFileChanged += name => Console.WriteLine ("shredding " + name);
 			shreder.OnFileDeleteComplete += size => Console.WriteLine ("  done, {0} bytes", size);
 
@@ -60,6 +84,11 @@ namespace Example
 				}
 				shreder.OnFullComplete += () => Console.WriteLine ("free space wiped");
 				shreder.WipeFreeSpace (items, algorithm);
+			} else if (args [0] == "clean") {
+				var browser = (Browser)Enum.Parse (typeof(Browser), args [2], true);
+				BrowserCleaner.FindBrowsers ();
+				BrowserCleaner.CleanBrowser (browser, everything, shreder, algorithm);
+				Console.WriteLine (browser + " cleaned");
 			}
 			return 0;
 		}
