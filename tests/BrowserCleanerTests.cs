@@ -47,6 +47,15 @@ namespace ALREVIO.Tests
 			}
 		}
 
+		static void RegisterBrowsers ()
+		{
+			RegisterBrowser ("IEXPLORE.EXE", "Internet Explorer", "iexplore.exe");
+			RegisterBrowser ("Google Chrome", "Google Chrome", "chrome.exe");
+			RegisterBrowser ("FIREFOX.EXE", "Mozilla Firefox", "firefox.exe");
+			RegisterBrowser ("OperaStable", "Opera Stable", "opera.exe");
+			RegisterBrowser ("Safari.exe", "Safari", "safari.exe");
+		}
+
 		static string Write (string relativePath, int length)
 		{
 			string path = Path.Combine (Profile, relativePath);
@@ -69,11 +78,7 @@ namespace ALREVIO.Tests
 			Assert.Empty (BrowserCleaner.FindBrowsers ());
 			Assert.Null (BrowserCleaner.GetSizeInfo (Browser.Chrome, All ()));
 
-			RegisterBrowser ("IEXPLORE.EXE", "Internet Explorer", "iexplore.exe");
-			RegisterBrowser ("Google Chrome", "Google Chrome", "chrome.exe");
-			RegisterBrowser ("FIREFOX.EXE", "Mozilla Firefox", "firefox.exe");
-			RegisterBrowser ("OperaStable", "Opera Stable", "opera.exe");
-			RegisterBrowser ("Safari.exe", "Safari", "safari.exe");
+			RegisterBrowsers ();
 			RegisterBrowser ("Nameless", null, "nameless.exe");
 			RegisterBrowser ("Commandless", "Chrome Beta", null);
 
@@ -102,11 +107,7 @@ namespace ALREVIO.Tests
 				Write (@"AppData/Local/Microsoft/Windows/Temporary Internet Files/page.htm", 10),
 				Write (@"AppData/Roaming/Microsoft/Windows/Cookies/cookie.txt", 10),
 			};
-			RegisterBrowser ("IEXPLORE.EXE", "Internet Explorer", "iexplore.exe");
-			RegisterBrowser ("Google Chrome", "Google Chrome", "chrome.exe");
-			RegisterBrowser ("FIREFOX.EXE", "Mozilla Firefox", "firefox.exe");
-			RegisterBrowser ("OperaStable", "Opera Stable", "opera.exe");
-			RegisterBrowser ("Safari.exe", "Safari", "safari.exe");
+			RegisterBrowsers ();
 			BrowserCleaner.FindBrowsers ();
 
 			Assert.Equal (new [] { 1.0, 0.5, 0, 0, 0 }, BrowserCleaner.GetSizeInfo (Browser.Chrome, new BrowserCleanerInfo { CleanTemporary = true, CleanHistory = true, CleanForm = false }));
