@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Windows;
-using IxvaNex.UI.Utils;
 using IxvaNex.UI.ViewModels.MainWindow;
 
 namespace IxvaNex.UI

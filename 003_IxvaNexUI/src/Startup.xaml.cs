@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using System.Windows;
-using IxvaNex.UI.Utils;
 using IxvaNex.UI.Views.Control;
 using System.Threading.Tasks;
-using IxvaNex.UI.Properties;
 using Timer = System.Timers.Timer;
 using MessageBox = IxvaNex.UI.Views.Control.MessageBox;
-using ALREVIO.ProgramShell.Notification;
 using System.Windows.Interop;
 using ALREVIO.WinLibrary;
 using IxvaNex.UI.ViewModels.MainWindow;
-using IxvaNex.UI.ViewModels.Common;
-using IxvaNex.UI.Models.Common;
 using System.Windows.Threading;
 using ALREVIO.ProgramShell;
-using BLL;
 
 namespace IxvaNex.UI
 {

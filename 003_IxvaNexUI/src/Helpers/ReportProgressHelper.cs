@@ -77,6 +77,7 @@ namespace IxvaNex.UI.Helpers
 			if (args.FilesProcessed != null) state.FilesProcessed = args.FilesProcessed;
 			// Blank names leave the last shown object name in place.
 			if (!string.IsNullOrWhiteSpace(args.ProcessingObjectName)) state.ProcessingObjectName = args.ProcessingObjectName;
+			if (args.WarningMessage != null) state.WarningMessage = args.WarningMessage;
 			state.State = args.State;
 
 			if (mainProgress != null)

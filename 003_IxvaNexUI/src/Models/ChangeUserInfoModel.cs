@@ -1,7 +1,3 @@
-using BLL.MainProvider;
-using BLL.Messages.HubMessages.Actions;
-using BLL.Messages.HubMessages.Actions.Responses;
-using HubBase;
 
 namespace IxvaNex.UI.Models
 {

@@ -1,5 +1,3 @@
-using BLL.DtoModels.Backup;
-using BLL.DtoModels.BackupDest;
 
 namespace IxvaNex.UI.Models
 {

@@ -3,8 +3,6 @@ using IxvaNex.UI.Models;
 using IxvaNex.UI.Interfaces;
 using IxvaNex.UI.Views;
 using System.Windows;
-using IxvaNex.UI.Models.Settings;
-using ALREVIO.WinLibrary.Licence.Model;
 
 namespace IxvaNex.UI.ViewModels.ContentWindow
 {

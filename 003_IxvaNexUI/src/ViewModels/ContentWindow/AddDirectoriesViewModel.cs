@@ -6,7 +6,6 @@ using System.Windows;
 using IxvaNex.UI.Interfaces;
 using IxvaNex.UI.Models;
 using IxvaNex.UI.Views;
-using IxvaNex.UI.Resources;
 using IxvaNex.UI.Models.TreeView;
 using IxvaNex.UI.ViewModels.Controls;
 

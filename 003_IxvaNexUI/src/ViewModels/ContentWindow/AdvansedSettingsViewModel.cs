@@ -1,12 +1,9 @@
 using System;
 using IxvaNex.UI.Models;
 using IxvaNex.UI.ViewModels.Controls;
-using IxvaNex.UI.Models.Data;
 using IxvaNex.UI.Interfaces;
 using IxvaNex.UI.Views;
-using IxvaNex.UI.Resources;
 using System.Windows;
-using IxvaNex.UI.Events;
 
 namespace IxvaNex.UI.ViewModels.ContentWindow
 {
@@ -19,7 +16,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
         #region Fields
 
         private PropertiesViewModel _properties;
-        private FiltersSelectionViewModel _filters;
+        private FiltersGridViewModel _filters;
         private bool _isExpanded;
 
         private Double _maxTabHeight;
@@ -55,7 +52,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
             }
         }
 
-        public FiltersSelectionViewModel Filters
+        public FiltersGridViewModel Filters
         {
             get
             {
@@ -119,7 +116,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
         public void OnLoaded()
         {
             this.Properties = new PropertiesViewModel(Model);
-            Filters = new FiltersSelectionViewModel(Model);
+            Filters = new FiltersGridViewModel(Model);
         }
 
         #endregion

@@ -61,7 +61,7 @@ namespace IxvaNex.UI.ViewModels.Controls
             foreach (var path in selectedFolders)
             {
                 ITreeViewFolder folder = null;
-                var directoryNames = path.Split(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar,
+                var directoryNames = path.Split(new[] { Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar },
                     StringSplitOptions.RemoveEmptyEntries);
                 for (var i = 0; i < directoryNames.Length; ++i)
                 {

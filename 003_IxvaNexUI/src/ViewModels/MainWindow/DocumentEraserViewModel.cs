@@ -12,7 +12,7 @@ using IxvaNex.UI.Models;
 using IxvaNex.UI.ViewModels.ContentWindow;
 using IxvaNex.UI.Views;
 using BLL.Common.Events;
-using RH.ProgramShell.Helpers;
+using ALREVIO.ProgramShell.Helpers;
 using ALREVIO.WinLibrary.Files;
 
 namespace IxvaNex.UI.ViewModels.MainWindow
@@ -355,9 +355,9 @@ namespace IxvaNex.UI.ViewModels.MainWindow
         {
             if (IsFullOverride)
             {
-                return OverwriteAlgorithm.DoD5220_22M;
+                return OverwriteAlgorithm.DoD_3;
             }
-            return OverwriteAlgorithm.ContentRandomOnly;
+            return OverwriteAlgorithm.Random;
         }
         #endregion //Private Methods 
     }

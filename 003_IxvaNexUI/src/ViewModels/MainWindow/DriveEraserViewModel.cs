@@ -12,7 +12,7 @@ using IxvaNex.UI.Models;
 using IxvaNex.UI.ViewModels.ContentWindow;
 using IxvaNex.UI.Views;
 using BLL.Common.Events;
-using RH.ProgramShell.Helpers;
+using ALREVIO.ProgramShell.Helpers;
 using ALREVIO.WinLibrary;
 using ALREVIO.WinLibrary.Files;
 
@@ -348,7 +348,7 @@ namespace IxvaNex.UI.ViewModels.MainWindow
                 string path = drive.FreeSpace;
                 bool selected = !drive.IsSystemDrive && (bool)obj;
                 string size = drive.TotalSize;
-                temp.Add(new Drive(selected, name, name, size, drive.TotalSizeBytes, path, drive.FreeSpaceBytes, drive.IsSystemDrive));
+                temp.Add(new Drive(selected, drive.DriveLetter, name, size, drive.TotalSizeBytes, path, drive.FreeSpaceBytes, drive.IsSystemDrive));
             }
             // The old collection is emptied before a new instance is assigned, so bindings are
             // refreshed by the property change notification.
@@ -396,9 +396,9 @@ namespace IxvaNex.UI.ViewModels.MainWindow
         {
             if (IsFullOverride)
             {
-                return OverwriteAlgorithm.DoD5220_22M;
+                return OverwriteAlgorithm.DoD_3;
             }
-            return OverwriteAlgorithm.ContentRandomOnly;
+            return OverwriteAlgorithm.Random;
         }
         #endregion //Private Methods 
     }

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using IxvaNex.UI.Models;
-using RH.Infrastructure.DataContracts.Interactive.Registered.Security;
-using RH.Services.Common.RegInfo;
-using RH.Services.DTOContracts.Reg;
 
 namespace IxvaNex.UI.ViewModels.MainWindow
 {

@@ -1,13 +1,6 @@
 using IxvaNex.UI.Models;
-using IxvaNex.UI.Utils.Extensions;
 using IxvaNex.UI.ViewModels.ContentWindow;
-using IxvaNex.UI.ViewModels.Dashboard;
-using IxvaNex.UI.ViewModels.Restore;
-using IxvaNex.UI.ViewModels.Restore.OnlineRestore;
-using IxvaNex.UI.ViewModels.Restore.WindowsRestore;
 using IxvaNex.UI.Views;
-using IxvaNex.UI.Views.ContentWindow;
-using ALREVIO.WinLibrary.Utils.Extensions;
 using System;
 using System.Configuration;
 using System.Diagnostics;
@@ -15,8 +8,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using RH.Infrastructure.DataContracts.Interactive.Registered;
-using Microsoft.VisualBasic.Logging;
 
 namespace IxvaNex.UI.ViewModels.MainWindow
 {

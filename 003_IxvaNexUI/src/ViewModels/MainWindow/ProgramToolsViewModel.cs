@@ -1,5 +1,4 @@
 using IxvaNex.UI.ViewModels.Controls;
-using RH.Services.DTOContracts.Reg;
 
 namespace IxvaNex.UI.ViewModels.MainWindow
 {

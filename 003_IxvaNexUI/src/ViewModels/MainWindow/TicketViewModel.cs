@@ -1,12 +1,8 @@
 using IxvaNex.UI.Models;
-using IxvaNex.UI.Services.ValidationRules;
-using IxvaNex.UI.Utils;
-using ALREVIO.WinLibrary.Utils;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using IxvaNex.UI.Utils.EnumViewWrapper;
 
 namespace IxvaNex.UI.ViewModels.MainWindow
 {

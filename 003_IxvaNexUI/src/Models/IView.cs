@@ -1,0 +1,9 @@
+namespace IxvaNex.UI.Models
+{
+    /// <summary>
+    /// View model an IWindowView hosts.
+    /// </summary>
+    public interface IView
+    {
+    }
+}
