@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 
 namespace IxvaNex.UI
@@ -17,16 +18,23 @@ namespace IxvaNex.UI
 
                 var application = new Startup();
                 application.InitializeComponent();
-                // Errors nothing else catches on the UI thread, such as a cancelled drive wipe, are
-                // logged and shown instead of ending the program.
+                // Errors nothing else catches on the UI thread are logged and shown instead of
+                // ending the program. A cancel, such as a cancelled drive wipe, is no error: the
+                // progress window already reports it.
                 application.DispatcherUnhandledException += (sender, e) =>
                 {
-                    App.OnException(e.Exception);
+                    if (!(e.Exception is OperationCanceledException))
+                        App.OnException(e.Exception);
                     e.Handled = true;
                 };
-                App.Controller = new ViewController();
-                App.Controller.Initialize().Wait();
-                App.Controller.Start(false).Wait();
+                // The controller and its windows are made once the dispatcher runs, so the view
+                // models' progress reports are posted back to the UI thread.
+                application.Startup += (sender, e) =>
+                {
+                    App.Controller = new ViewController();
+                    App.Controller.Initialize().Wait();
+                    App.Controller.Start(false).Wait();
+                };
                 application.Run();
             }
         }
