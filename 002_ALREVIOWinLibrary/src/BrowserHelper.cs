@@ -79,7 +79,7 @@ namespace ALREVIO.WinLibrary
                 if (cleanedObject.Value.isDirectory && Directory.Exists(path))
                     sizes[(int)cleanedObject.Key] += DirHelper.GetDirectorySize(path);
                 else if (!cleanedObject.Value.isDirectory && File.Exists(path))
-                    sizes[(int)cleanedObject.Key] += new FileInfo(path).Length / (1024.0 * 1024.0);
+                    sizes[(int)cleanedObject.Key] += new FileInfo(path).Length / DirHelper.BytesInMegabyte;
             }
 
             return sizes;

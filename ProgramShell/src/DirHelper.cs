@@ -4,7 +4,7 @@ namespace ALREVIO.ProgramShell.Helpers
 {
 	public static class DirHelper
 	{
-		const double BytesInMegabyte = 1024 * 1024;
+		public const double BytesInMegabyte = 1024 * 1024;
 
 		/// <summary>
 		/// The total size of the folder's files and of all below it, in megabytes.
