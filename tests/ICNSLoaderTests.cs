@@ -54,13 +54,19 @@ namespace ALREVIO.Tests
 			Assert.Equal (new Size (16, 16), icon.Size);
 			Assert.Equal (0, icon.GetPixel (0, 0).A);
 			Assert.Equal (255, icon.GetPixel (5, 5).A);
-			Assert.Equal (128, icon.GetPixel (5, 5).G);
+			Assert.Equal (Color.FromArgb (255, 10, 128, 30), icon.GetPixel (5, 5));
 		}
 
 		[Fact]
 		public void AnIconWithoutTableOfContentsLoadsItsFirstPictureWithItsMask ()
 		{
-			AssertIcon (ICNSLoader.CreateImageFromICNS (WriteIcns ("plain.icns", Elements ())));
+			string path = WriteIcns ("plain.icns", Elements ());
+			// Also while another reader holds the file open.
+			using (File.Open (path, FileMode.Open, FileAccess.Read, FileShare.Read)) {
+				AssertIcon (ICNSLoader.CreateImageFromICNS (path));
+			}
+			// A mask first is no picture; the next element is.
+			AssertIcon (ICNSLoader.CreateImageFromICNS (WriteIcns ("maskfirst.icns", Elements ().AsEnumerable ().Reverse ())));
 		}
 
 		[Fact]

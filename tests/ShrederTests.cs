@@ -121,6 +121,20 @@ namespace ALREVIO.Tests
 		}
 
 		[Fact]
+		public void AFolderWhoseSubfolderStaysKeepsItsName ()
+		{
+			FileInfo locked = WriteFile (Path.Combine ("parent", "sub", "locked.txt"), 10);
+			var parent = new DirectoryInfo (Path.Combine (root.FullName, "parent"));
+
+			using (locked.Open (FileMode.Open, FileAccess.ReadWrite, FileShare.None)) {
+				new MacFileShreder ().Delete (parent, OverwriteAlgorithm.Quick, false);
+			}
+
+			Assert.Equal (new [] { "parent" }, root.GetDirectories ().Select (d => d.Name));
+			Assert.True (locked.Exists);
+		}
+
+		[Fact]
 		public void TheListDeleteRemovesFilesAndFoldersAndReportsTheEnd ()
 		{
 			FileInfo file = WriteFile ("one.txt", 10);

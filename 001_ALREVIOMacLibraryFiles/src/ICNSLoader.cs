@@ -1032,15 +1032,16 @@ namespace ALREVIO.MacLibrary.Files
                             {
                                 //raw data
                                 uint size = imgInfo.imageWidth * imgInfo.imageHeight;
-                                // Reverses the 4 bytes of each pixel. Source bytes 10, 20, 30, 40
-                                // are stored as 40, 30, 20, 10. If element.data is shorter than
+                                // Moves alpha behind the colours of each pixel, giving the red,
+                                // green, blue, alpha layout used below. Source bytes 10, 20, 30, 40
+                                // are stored as 20, 30, 40, 10. If element.data is shorter than
                                 // the image, the catch turns the exception into false.
                                 for(int i = 0; i < size; i++)
                                 {
                                     int index = i*4;
-                                    for(int c = 0, cc = 3; c < 4 /*ICNS_ARGB_CHANNEL_COUNT*/; c++, cc--)
+                                    for(int c = 0; c < 4 /*ICNS_ARGB_CHANNEL_COUNT*/; c++)
                                     {
-                                        imgInfo.data[index+c] = element.data[index+cc];
+                                        imgInfo.data[index+c] = element.data[index+((c+1)%4)];
                                     }
                                 }
                             }
@@ -1172,6 +1173,7 @@ namespace ALREVIO.MacLibrary.Files
                             // pass in my image attributes
                             attributes);
                     }
+                    attributes.Dispose();
                     return final;
                 }
             }
@@ -1405,7 +1407,7 @@ namespace ALREVIO.MacLibrary.Files
             // the load. The result is then null, or whatever was assigned before the exception.
             try
             {
-                using(BinaryReader br = new BinaryReader(File.Open(fileName, FileMode.Open)))
+                using(BinaryReader br = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     //magic number
                     UInt32 magic = ReadUnaligned(br.ReadBytes(4));
@@ -1474,10 +1476,9 @@ namespace ALREVIO.MacLibrary.Files
                         //we need to treat it as if it were supposed to be in the table of contents
                         icnsEles.Add(eleOne);
                 
-                        // Without a table of contents, only the first element is tried as the
-                        // picture, and the elements after it serve only as mask candidates. A
-                        // trailing fragment shorter than 8 bytes makes ReadUnaligned throw, which
-                        // ends the load with null.
+                        // Without a table of contents, the elements are tried in file order,
+                        // as with one. A trailing fragment shorter than 8 bytes makes
+                        // ReadUnaligned throw, which ends the load with null.
                         while (br.BaseStream.Position < br.BaseStream.Length)
                         {
                             ICNSElement tEle = new ICNSElement()
@@ -1491,7 +1492,14 @@ namespace ALREVIO.MacLibrary.Files
                         }
 
                         //just return the first one we find we can use
-                        returnMe = CreateImageFromElementWithMask(eleOne, icnsEles);
+                        foreach(ICNSElement e in icnsEles)
+                        {
+                            returnMe = CreateImageFromElementWithMask(e, icnsEles);
+                            if(returnMe != null)
+                            {
+                                break;
+                            }
+                        }
                     }
                 }
 

@@ -120,9 +120,9 @@ namespace ALREVIO.MacLibrary.Files
 					Delete (subDirectory, overwriteAlgorithm, removeLocked, false, cancellationToken);
 				}
 
-				// Special folders are emptied but kept. A folder that still holds files is also
-				// kept.
-				if (!isSpecialFolder && directory.GetFiles ().Length == 0) {
+				// Special folders are emptied but kept. A folder that still holds files or folders
+				// is also kept.
+				if (!isSpecialFolder && directory.GetFileSystemInfos ().Length == 0) {
 					// Moving to a random GUID name first means the removal is done under a name
 					// unrelated to the original.
 					directory.MoveTo (Path.Combine (directory.Parent.FullName, Guid.NewGuid ().ToString ()));
