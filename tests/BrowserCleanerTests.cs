@@ -81,6 +81,9 @@ namespace ALREVIO.Tests
 			RegisterBrowsers ();
 			RegisterBrowser ("Nameless", null, "nameless.exe");
 			RegisterBrowser ("Commandless", "Chrome Beta", null);
+			using (RegistryKey shellless = Registry.LocalMachine.CreateSubKey (StartMenuInternet + @"\Shellless")) {
+				shellless.SetValue (null, "Chrome Dev");
+			}
 
 			List<string> browsers = BrowserCleaner.FindBrowsers ();
 

@@ -159,17 +159,17 @@ namespace ALREVIO.WinLibrary
                 if (key == null) return browsers;
 
                 // The query runs lazily in the foreach, outside the try. A browser subkey lacking
-                // shell\open\command makes OpenSubKey return null, and the chained call then
-                // throws out of this method. None of the opened subkeys are disposed.
+                // shell\open\command gives a null path and is skipped below. None of the opened
+                // subkeys are disposed.
                 var applications = from appKey in key.GetSubKeyNames()
                                    select new { appKey, appName = key.OpenSubKey(appKey).GetValue(null) } into appInfo
                                    select new
                                    {
                                        appInfo,
                                        path = key.OpenSubKey(appInfo.appKey).OpenSubKey("shell")
-                                                                           .OpenSubKey("open")
-                                                                           .OpenSubKey("command")
-                                                                           .GetValue(null)
+                                                                           ?.OpenSubKey("open")
+                                                                           ?.OpenSubKey("command")
+                                                                           ?.GetValue(null)
                                    } into t
                                    select new
                                    {
@@ -329,12 +329,14 @@ namespace ALREVIO.WinLibrary
 
         /// <summary>
         /// Detection uses the per-user key and its SkypePath value, not the folder probed
-        /// elsewhere. The opened key is not disposed.
+        /// elsewhere.
         /// </summary>
         public static bool IsSkypeInstalled()
         {
-            var key = Registry.CurrentUser.OpenSubKey(@"Software\Skype\Phone");
-            return key != null && key.GetValue("SkypePath") != null;
+            using (var key = Registry.CurrentUser.OpenSubKey(@"Software\Skype\Phone"))
+            {
+                return key != null && key.GetValue("SkypePath") != null;
+            }
         }
 
         public static void CleanBrowser(Browser curBrowser, BrowserCleanerInfo info,

@@ -77,7 +77,8 @@ namespace ALREVIO.WinLibrary
                         RedirectStandardInput = true,
                         RedirectStandardError = true
                     };
-                Process.Start(procInfo);
+                // Disposing releases the process handle and its pipes; the process runs on.
+                Process.Start(procInfo).Dispose();
             }
             catch (Exception ex)
             {
