@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading;
 using BLL.Common.Events;
 using IxvaNex.UI.Helpers;
+using IxvaNex.UI.ViewModels.Controls;
+using IxvaNex.UI.ViewModels.Controls.Restore;
 using Xunit;
 
 namespace ALREVIO.Tests
@@ -63,6 +65,40 @@ namespace ALREVIO.Tests
 				Args (e_ProgressStates.Erasing, 50),
 				Args (e_ProgressStates.Completed, 100),
 				Args (e_ProgressStates.Starting, 0)));
+		}
+
+		[Fact]
+		public void ChoosingTheAllFilterKeepsItInUse ()
+		{
+			var grid = new FiltersGridViewModel (null);
+			var all = new FiltersGridViewModel.SelectedFilterModel { IsUsing = true, IsIgnored = true };
+			grid.Sources.Add (all);
+
+			grid.UsingCommand.Execute (all);
+			Assert.True (all.IsUsing);
+			Assert.False (all.IsIgnored);
+
+			grid.SelectionChangedCommand.Execute (all);
+			Assert.True (all.IsUsing);
+		}
+
+		[Fact]
+		public void TickingARestoreFolderAnnouncesItAndItsDescendants ()
+		{
+			var file = new RestoreFileViewModel ();
+			var inner = new RestoreFolderViewModel ();
+			inner.Children.Add (file);
+			var folder = new RestoreFolderViewModel ();
+			folder.Children.Add (inner);
+			var items = new RestoreItemViewModel [] { folder, inner, file };
+			var changed = new HashSet<object> ();
+			foreach (var item in items)
+				item.PropertyChanged += (sender, e) => changed.Add (e.PropertyName == "IsChecked" ? sender : null);
+
+			folder.IsChecked = true;
+
+			Assert.True (changed.SetEquals (items));
+			Assert.True (file.IsChecked);
 		}
 
 		[Fact]

@@ -26,15 +26,15 @@ namespace IxvaNex.UI
         [STAThread]
         public static void Main(string[] args)
         {
-            // Any exception from startup is swallowed here, so a failed launch ends the process
-            // with no message.
+            // Any exception from startup is logged here, and the process then ends.
             try
             {
                 SingleInstanceManager manager = new SingleInstanceManager();
                 manager.Run(args);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ALREVIO.ProgramShell.ProgramShell.EchoToLog(ex);
             }
         }
     }
@@ -86,6 +86,7 @@ namespace IxvaNex.UI
 
         public Window GetMainWindow()
         {
+            if (MainWindow != null) return MainWindow;
             var mainWindowViewModel = new MainWindowViewModel();
             MainWindow = new MainWindow {DataContext = mainWindowViewModel};
             MainWindow.Closed += OnMainWindowClosed;
@@ -158,9 +159,7 @@ namespace IxvaNex.UI
 
             try
             {
-                // False is passed regardless of backgroundStart, so startup always shows the
-                // window.
-                ShowMainWindow(false);
+                ShowMainWindow(backgroundStart);
             }
             catch (Exception ex)
             {
@@ -176,9 +175,8 @@ namespace IxvaNex.UI
 
         public void ShowDetails(int id)
         {
-            // GetMainWindow builds a new window and view model on each call and replaces
-            // MainWindow. Each navigation method here therefore acts on a fresh window, not on the
-            // one already shown.
+            // GetMainWindow returns the open window, and builds a new window and view model only
+            // when none is open. Each navigation method here therefore acts on the window shown.
             var mainWindowViewModel = GetMainWindow().DataContext as MainWindowViewModel;
             if (mainWindowViewModel == null)
                 return;
@@ -190,9 +188,8 @@ namespace IxvaNex.UI
 
         public bool IsFocused
         {
-            // This throws NullReferenceException after the window has closed, because
-            // OnMainWindowClosed sets MainWindow to null.
-            get { return MainWindow.IsActive; }
+            // After the window has closed, OnMainWindowClosed has set MainWindow to null.
+            get { return MainWindow != null && MainWindow.IsActive; }
         }
 
         public bool IsLocked

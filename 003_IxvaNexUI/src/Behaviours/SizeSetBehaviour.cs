@@ -4,8 +4,8 @@ using System.Windows.Interactivity;
 namespace IxvaNex.UI.Behaviours
 {
     /// <summary>
-    /// Exposes Width and Height for binding, with change callbacks that write the new value back to
-    /// the same property.
+    /// Exposes Width and Height for binding, with change callbacks that write the new value to the
+    /// attached element.
     /// </summary>
     public sealed class SizeSetBehaviour : Behavior<FrameworkElement>
     {
@@ -31,20 +31,18 @@ namespace IxvaNex.UI.Behaviours
         {
             var behavior = dependencyObject as SizeSetBehaviour;
             // NewValue is boxed, so "as double?" yields null only for a non-double value; the
-            // guard then skips the write-back.
+            // guard then skips the write, as it does before the behaviour is attached.
             var width    = dependencyPropertyChangedEventArgs.NewValue as double?;
-            if (behavior == null || width == null) return;
-            // Assigning the value the property already holds raises no further change, so this
-            // callback does not recurse.
-            behavior.Width = width.Value;
+            if (behavior == null || width == null || behavior.AssociatedObject == null) return;
+            behavior.AssociatedObject.Width = width.Value;
         }
 
         private static void HeightPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var behavior = dependencyObject as SizeSetBehaviour;
             var width    = dependencyPropertyChangedEventArgs.NewValue as double?;
-            if (behavior == null || width == null) return;
-            behavior.Height = width.Value;
+            if (behavior == null || width == null || behavior.AssociatedObject == null) return;
+            behavior.AssociatedObject.Height = width.Value;
         }
     }
 }

@@ -9,8 +9,8 @@ using IxvaNex.UI.Models;
 namespace IxvaNex.UI.Behaviours
 {
     /// <summary>
-    /// Forwards DataGrid sorting to an asynchronous IPagingView and marks the event handled once
-    /// the model has sorted.
+    /// Forwards DataGrid sorting to an asynchronous IPagingView and marks the event handled, so
+    /// only the model sorts.
     /// </summary>
     public sealed class SortingGridBehavior : Behavior<DataGrid>
     {
@@ -43,12 +43,14 @@ namespace IxvaNex.UI.Behaviours
             if (pagesModel == null) return;
             // The next direction is taken from the column's current state: Ascending becomes
             // Descending, otherwise Ascending.
-            await pagesModel.Sorting(e.Column.SortMemberPath, e.Column.SortDirection != null && e.Column.SortDirection == ListSortDirection.Ascending
+            var direction = e.Column.SortDirection != null && e.Column.SortDirection == ListSortDirection.Ascending
                 ? ListSortDirection.Descending
-                : ListSortDirection.Ascending).ConfigureAwait(true);
-            // Handled is set only after the await, when the grid's Sorting event has already
-            // returned, so the grid may still apply its own sort.
+                : ListSortDirection.Ascending;
+            // Handled is set before the await, while the grid's Sorting event is still running,
+            // so the grid leaves the sort to the model; the column shows the new direction.
             e.Handled = true;
+            e.Column.SortDirection = direction;
+            await pagesModel.Sorting(e.Column.SortMemberPath, direction).ConfigureAwait(true);
         }
     }
 }

@@ -587,8 +587,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
             }
             else
             {
-                // Unlike the other limits, switching percent off resets the view to 0 and not 1.
-                _maxPercentView = 0;
+                _maxPercentView = 1;
                 MaxPercent = null;
             }
 

@@ -84,7 +84,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
                 // A filter passes only as a semicolon-separated list of names, each with an
                 // optional leading dot, or as one lone "*" or ".*". Trailing space is allowed, so
                 // ".doc; .txt" matches.
-                Regex filtersRegex = new Regex(@"^(((([ ]{0,}[.]?[A-z0-9]+;[ ]{0,})|([ ]{0,}[.]?[A-z0-9]+[ ]{0,}$))+)|([ ]{0,}[.]?[*]{1}[ ]{0,}))$");
+                Regex filtersRegex = new Regex(@"^(((([ ]{0,}[.]?[A-Za-z0-9]+;[ ]{0,})|([ ]{0,}[.]?[A-Za-z0-9]+[ ]{0,}$))+)|([ ]{0,}[.]?[*]{1}[ ]{0,}))$");
                 
                 if (!filtersRegex.IsMatch(FiltersString))
                 {

@@ -121,7 +121,7 @@ namespace IxvaNex.UI.ViewModels.ContentWindow
             }
             else
             {
-                Regex filtersRegex = new Regex(@"^(((([ ]{0,}[.]?[A-z0-9]+;[ ]{0,})|([ ]{0,}[.]?[A-z0-9]+[ ]{0,}$))+)|([ ]{0,}[.]?[*]{1}[ ]{0,}))$");
+                Regex filtersRegex = new Regex(@"^(((([ ]{0,}[.]?[A-Za-z0-9]+;[ ]{0,})|([ ]{0,}[.]?[A-Za-z0-9]+[ ]{0,}$))+)|([ ]{0,}[.]?[*]{1}[ ]{0,}))$");
                 
                 if (!filtersRegex.IsMatch(FiltersString))
                 {

@@ -56,9 +56,8 @@ namespace IxvaNex.UI.ViewModels.Controls
                 currentItem.IsIgnored = false;
                 if (currentItem.IsAllFilter)
                 {
-                    // Choosing the all filter clears use on every used item, including itself as
-                    // read here.
-                    foreach (var filter in Sources.Where(x => x.IsUsing))
+                    // Choosing the all filter clears use on every other used item.
+                    foreach (var filter in Sources.Where(x => x.IsUsing && x != currentItem))
                         filter.IsUsing = false;
                 }
                 else
@@ -88,7 +87,7 @@ namespace IxvaNex.UI.ViewModels.Controls
                     currentItem.IsIgnored = false;
                     if (currentItem.IsAllFilter)
                     {
-                        foreach (var filter in Sources.Where(x => x.IsUsing))
+                        foreach (var filter in Sources.Where(x => x.IsUsing && x != currentItem))
                             filter.IsUsing = false;
                     }
                     else

@@ -123,10 +123,14 @@ namespace IxvaNex.UI.ViewModels.Controls
         }
 
         /// <summary>
-        /// Runs a pass about every second until _isUpdate becomes false.
+        /// Runs a pass about every second until _isUpdate becomes false, once the dialog asks to
+        /// close.
         /// </summary>
         protected virtual async void Update()
         {
+            // The loop keeps this instance alive, so the finalizer alone would never end it.
+            var closeable = this as ICloseable;
+            if (closeable != null) closeable.RequestClose += (sender, e) => _isUpdate = false;
             while (true)
             {
                 // Rebuilt from the checked items on each pass, so the user's current choices are
@@ -136,7 +140,6 @@ namespace IxvaNex.UI.ViewModels.Controls
                     .Select(x => x.FullName).ToArray();
                 UpdateFolders(SelectedFolders);
                 // The flag is tested after the update, so one pass still runs after it is cleared.
-                // Only the finalizer clears it.
                 if (!_isUpdate) return;
                 await Task.Delay(TimeSpan.FromSeconds(1.0));
             }

@@ -201,7 +201,7 @@ namespace IxvaNex.UI.ViewModels.MainWindow
 
         /// <summary>
         /// Confirms with the user, then shreds every selected entry that still exists on disk. A
-        /// cancel is reported to the progress window, and other errors are only logged.
+        /// cancel or an error is reported to the progress window.
         /// </summary>
         private async void OnStartCommand(object obj)
         {
@@ -238,14 +238,13 @@ namespace IxvaNex.UI.ViewModels.MainWindow
                 _winFileShreder.OnFileChanged += OnFileChanged;
                 try
                 {
-                    // The starting totals count every entry in the list, not only the selected
-                    // ones.
+                    // The starting totals count the selected entries only.
                     ReportProgressHelper.ReportProgress(new ProgressArgs
                     {
                         Progress = 0,
                         State = e_ProgressStates.Starting,
-                        FilesCount = DocumentList.Count,
-                        DataLength = DocumentList.Sum(x => x.Size)
+                        FilesCount = DocumentList.Count(x => x.IsSelected),
+                        DataLength = DocumentList.Where(x => x.IsSelected).Sum(x => x.Size)
                     }, progress);
                     foreach (var doc in DocumentList.Where(e => e.IsSelected))
                     {
@@ -292,7 +291,11 @@ namespace IxvaNex.UI.ViewModels.MainWindow
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.Message);
+                    ReportProgressHelper.ReportProgress(new ProgressArgs
+                    {
+                        State = e_ProgressStates.Error,
+                        WarningMessage = ex.Message
+                    }, progress);
                 }
                 finally
                 {

@@ -294,13 +294,17 @@ namespace IxvaNex.UI.ViewModels.MainWindow
                             WarningMessage = "Erasing was canceled"
                         }, progress);
                         // Rethrown so the outer catch deletes the placeholder files left by a
-                        // cancelled free-space wipe. Other exceptions are only logged here, so in
-                        // that case the placeholders are not removed by this method.
+                        // cancelled free-space wipe, as it does after an error.
                         throw;
                     }
                     catch (Exception ex)
                     {
-                        Console.WriteLine(ex.Message);
+                        ReportProgressHelper.ReportProgress(new ProgressArgs
+                        {
+                            State = e_ProgressStates.Error,
+                            WarningMessage = ex.Message
+                        }, progress);
+                        throw;
                     }
                     finally
                     {

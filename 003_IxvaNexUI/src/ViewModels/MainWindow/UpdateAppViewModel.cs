@@ -46,7 +46,11 @@ namespace IxvaNex.UI.ViewModels.MainWindow
             OnPropertyChanged("WatermarkVisibiliy");
         }
 
-        public Visibility AviableHeaderVisibility => Visibility.Visible;
+        /// <summary>
+        /// One header shows at a time: "available" once an available version is known, else "not
+        /// available".
+        /// </summary>
+        public Visibility AviableHeaderVisibility => string.IsNullOrEmpty(Version) ? Visibility.Collapsed : Visibility.Visible;
 
         public bool CancelDownloadRequested { get; set; }
         public string ChangeLog => string.Empty;
@@ -84,7 +88,7 @@ namespace IxvaNex.UI.ViewModels.MainWindow
             }
         }
 
-        public Visibility NotAviableHeaderVisibility => Visibility.Visible;
+        public Visibility NotAviableHeaderVisibility => string.IsNullOrEmpty(Version) ? Visibility.Visible : Visibility.Collapsed;
 
         public string SubTitle { get; }
         public string Title { get; }

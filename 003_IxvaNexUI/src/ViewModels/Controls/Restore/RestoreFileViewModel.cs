@@ -6,6 +6,15 @@ namespace IxvaNex.UI.ViewModels.Controls.Restore
     /// </summary>
     public class RestoreFileViewModel: RestoreItemViewModel
     {
-        public override bool? IsChecked { get; set; } = false;
+        private bool? _isChecked = false;
+        public override bool? IsChecked
+        {
+            get { return _isChecked; }
+            set
+            {
+                _isChecked = value;
+                OnPropertyChanged("IsChecked");
+            }
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace IxvaNex.UI.ViewModels.Controls.Restore
                 return;
 
             _isChecked = value;
+            OnPropertyChanged("IsChecked");
 
             // Null means partly ticked, and is not pushed down, so the children keep their own
             // states.

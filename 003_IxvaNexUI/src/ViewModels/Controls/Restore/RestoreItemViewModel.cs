@@ -1,11 +1,12 @@
 using System.Runtime.CompilerServices;
+using IxvaNex.UI.Models;
 
 namespace IxvaNex.UI.ViewModels.Controls.Restore
 {
     /// <summary>
-    /// Base of the restore tree nodes.
+    /// Base of the restore tree nodes; a change of IsChecked is announced to the bindings.
     /// </summary>
-    public abstract class RestoreItemViewModel
+    public abstract class RestoreItemViewModel : BaseViewModel
     {
         public string Name
         {
