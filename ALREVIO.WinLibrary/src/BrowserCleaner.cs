@@ -20,7 +20,7 @@ namespace ALREVIO.WinLibrary
     {
         private static string IETemporaryFiles, GooglePath, MozilaPath, MozilaCachePath,
                               OperaCache, Opera, OperaCacheNew, OperaNew,
-                              Safari1, Safari2, Safari3, IECookies, IEHistory,
+                              SafariLocalPath, SafariRoamingPath, SafariPreferencesPath, IECookies, IEHistory,
                               SkypePath;
 
         private static readonly Dictionary<Browser, BrowserHelper> browserHelpers;
@@ -41,9 +41,9 @@ namespace ALREVIO.WinLibrary
             Opera = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Opera\\Opera";
             OperaCacheNew = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Local\\Opera Software\\Opera Stable\\Cache";
             OperaNew = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Opera Software\\Opera Stable";
-            Safari1 = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Local\\Apple Computer\\Safari";
-            Safari2 = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Apple Computer\\Safari";
-            Safari3 = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Apple Computer\\Preferences";
+            SafariLocalPath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Local\\Apple Computer\\Safari";
+            SafariRoamingPath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Apple Computer\\Safari";
+            SafariPreferencesPath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Apple Computer\\Preferences";
             SkypePath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Skype\\";
 
             IECookies = Environment.GetEnvironmentVariable("USERPROFILE") + "\\AppData\\Roaming\\Microsoft\\Windows\\Cookies";
@@ -134,9 +134,9 @@ namespace ALREVIO.WinLibrary
                 Opera = Opera.Replace("\\AppData\\Roaming", "\\Application Data");
                 OperaCacheNew = OperaCacheNew.Replace("\\AppData\\Local", "\\Local Settings\\Application Data");
                 OperaNew = OperaNew.Replace("\\AppData\\Roaming", "\\Application Data");
-                Safari1 = Safari1.Replace("\\AppData\\Local", "\\Local Settings\\Application Data");
-                Safari2 = Safari2.Replace("\\AppData\\Roaming", "\\Application Data");
-                Safari3 = Safari3.Replace("\\AppData\\Roaming", "\\Application Data");
+                SafariLocalPath = SafariLocalPath.Replace("\\AppData\\Local", "\\Local Settings\\Application Data");
+                SafariRoamingPath = SafariRoamingPath.Replace("\\AppData\\Roaming", "\\Application Data");
+                SafariPreferencesPath = SafariPreferencesPath.Replace("\\AppData\\Roaming", "\\Application Data");
                 IECookies = IECookies.Replace("\\AppData\\Roaming", "\\Application Data");
                 IEHistory = IEHistory.Replace("\\AppData\\Local", "\\Local Settings\\Application Data");
                 IETemporaryFiles = IETemporaryFiles.Replace("\\AppData\\Local", "\\Local Settings\\Application Data");
@@ -272,13 +272,13 @@ namespace ALREVIO.WinLibrary
                             // The helper is initialised from the roaming Safari folder. Cache and
                             // history come from the local folder, and form data from the
                             // Preferences folder.
-                            browserHelper.InitSafari(Safari2);
+                            browserHelper.InitSafari(SafariRoamingPath);
                             browserHelper.AddCleanObject(CleanInfoType.CleanTemporary, new[]
                                 {
                                     new CleanedObjectInfo
                                     {
                                         isDirectory = false,
-                                        path = Path.Combine(Safari1, "Cache.db")
+                                        path = Path.Combine(SafariLocalPath, "Cache.db")
                                     }
                                 });
                             browserHelper.AddCleanObject(CleanInfoType.CleanHistory, new[]
@@ -286,12 +286,12 @@ namespace ALREVIO.WinLibrary
                                     new CleanedObjectInfo
                                     {
                                         isDirectory = true,
-                                        path = Path.Combine(Safari1, "History")
+                                        path = Path.Combine(SafariLocalPath, "History")
                                     },
                                     new CleanedObjectInfo
                                     {
                                         isDirectory = true,
-                                        path = Path.Combine(Safari1, "Webpage Previews")
+                                        path = Path.Combine(SafariLocalPath, "Webpage Previews")
                                     }
                                 });
                             browserHelper.AddCleanObject(CleanInfoType.CleanCookie, new[]
@@ -299,7 +299,7 @@ namespace ALREVIO.WinLibrary
                                     new CleanedObjectInfo
                                     {
                                         isDirectory = true,
-                                        path = Path.Combine(Safari2, "Cookies")
+                                        path = Path.Combine(SafariRoamingPath, "Cookies")
                                     }
                                 });
                             browserHelper.AddCleanObject(CleanInfoType.CleanForm, new[]
@@ -307,7 +307,7 @@ namespace ALREVIO.WinLibrary
                                     new CleanedObjectInfo
                                     {
                                         isDirectory = false,
-                                        path = Path.Combine(Safari3, "keychain.plist")
+                                        path = Path.Combine(SafariPreferencesPath, "keychain.plist")
                                     }
                                 });
                             browserHelpers.Add(Browser.Safari, browserHelper);
@@ -387,15 +387,14 @@ namespace ALREVIO.WinLibrary
 
                     if (info.CleanSkypeChat)
                     {
-                        var directoryInfo = subDirInfo;
-                        foreach (FileInfo filesInfo in directoryInfo.GetFiles())
+                        foreach (FileInfo file in subDirInfo.GetFiles())
                         {
-                            if (filesInfo.Name != "main.db") continue;
+                            if (file.Name != "main.db") continue;
 
                             // The connection opens the live database file. If the client holds it
                             // locked, the exception escapes after Close in the finally block and
                             // stops the remaining folders.
-                            var connection = new SQLiteConnection("data source=" + filesInfo.FullName);
+                            var connection = new SQLiteConnection("data source=" + file.FullName);
                             try
                             {
                                 connection.Open();

@@ -466,7 +466,7 @@ namespace ALREVIO.MacLibrary.Files
 
             // Unpacked size in bytes. For example, 48 x 48 at 4 bits gives 9216 / 8 = 1152, and 16
             // x 12 at 1 bit gives 192 / 8 = 24.
-            iconInfo.iconRawDataSize = ((uint)iconInfo.iconHeight * (uint)iconInfo.iconWidth * iconInfo.iconBitDepth) / ICNS_BYTE_BITS;
+            iconInfo.iconRawDataSize = (iconInfo.iconHeight * iconInfo.iconWidth * iconInfo.iconBitDepth) / ICNS_BYTE_BITS;
             return true;
         }
 
@@ -1119,7 +1119,7 @@ namespace ALREVIO.MacLibrary.Files
         /// </summary>
         private static UInt32 ReadUnaligned(byte[] bytes)
         {
-            return ((UInt32)((UInt32)bytes[0] << 24) | (UInt32)((UInt32)bytes[1] << 16) | (UInt32)((UInt32)bytes[2] << 8) | (UInt32)((UInt32)bytes[3]) << 0);
+            return ((UInt32)bytes[0] << 24) | ((UInt32)bytes[1] << 16) | ((UInt32)bytes[2] << 8) | (UInt32)bytes[3];
         }
 
         /// <summary>
@@ -1137,7 +1137,7 @@ namespace ALREVIO.MacLibrary.Files
                     IntPtr imgDataPtr = imgData.Scan0;
                     // One block copy is enough because rows of a 32bpp bitmap are already a
                     // multiple of 4 bytes, so the stride is exactly width * 4.
-                    Marshal.Copy(imgInfo.data, 0, (IntPtr)(imgDataPtr), (int)(imgInfo.imageWidth * imgInfo.imageHeight)*4);
+                    Marshal.Copy(imgInfo.data, 0, imgDataPtr, (int)(imgInfo.imageWidth * imgInfo.imageHeight)*4);
                     image.UnlockBits(imgData);
 
                     //switch bgra to argb
@@ -1157,7 +1157,7 @@ namespace ALREVIO.MacLibrary.Files
                     // The two-argument Bitmap constructor creates a 32bpp ARGB bitmap, so the
                     // alpha from the mask survives the draw.
                     var final = new Bitmap(image.Width, image.Height);
-                    var scale = GraphicsUnit.Pixel; // default graphicsunit for an image is pixel
+                    var pageUnit = GraphicsUnit.Pixel; // default graphicsunit for an image is pixel
 
                     // draw my source image into the new bitmap
                     // also this time im giving the drawimage command a image attribute object which contains my colormatrix.
@@ -1165,7 +1165,7 @@ namespace ALREVIO.MacLibrary.Files
                     {
                         graph.DrawImage(image,
                             // destination rectangle (rounded up)
-                            Rectangle.Round(image.GetBounds(ref scale)),
+                            Rectangle.Round(image.GetBounds(ref pageUnit)),
                             // x, y, width, height
                             0, 0, image.Width, image.Height,
                             // define the unit of measurement
@@ -1416,17 +1416,17 @@ namespace ALREVIO.MacLibrary.Files
                     UInt32 eleFileSize = ReadUnaligned(br.ReadBytes(4));
 
                     /* First element */
-                    ICNSElement eleOne = new ICNSElement();
+                    ICNSElement firstElement = new ICNSElement();
                     // The first 8 bytes of the file are read above only to move past them, so that
                     // this read starts at the first element header.
-                    eleOne.elementType = ReadUnaligned(br.ReadBytes(4));
-                    eleOne.elementSize = ReadUnaligned(br.ReadBytes(4)) - ELEMENT_HEADER_SIZE;
+                    firstElement.elementType = ReadUnaligned(br.ReadBytes(4));
+                    firstElement.elementSize = ReadUnaligned(br.ReadBytes(4)) - ELEMENT_HEADER_SIZE;
 
-                    if(eleOne.elementType == ICNS_TABLE_OF_CONTENTS)
+                    if(firstElement.elementType == ICNS_TABLE_OF_CONTENTS)
                     {
                         // Each table-of-contents entry is an 8-byte type and size pair. For
                         // example, a size field of 24 leaves 16 bytes, which is 2 entries.
-                        uint icnsEleCount = (eleOne.elementSize / 8);
+                        uint icnsEleCount = (firstElement.elementSize / 8);
 
                         List<ICNSElement> icnsEles = new List<ICNSElement>();
 
@@ -1448,7 +1448,7 @@ namespace ALREVIO.MacLibrary.Files
                             ICNSElement ele = icnsEles[i];
 
                             //read the 8bytes of element header to avoid again when parsing raw data
-                            br.ReadBytes(8);
+                            br.ReadBytes(ELEMENT_HEADER_SIZE);
                             ele.data = ReadElementData(br, ele.elementSize);
                         
                             icnsEles[i] = ele;
@@ -1471,24 +1471,24 @@ namespace ALREVIO.MacLibrary.Files
                         List<ICNSElement> icnsEles = new List<ICNSElement>();
                 
                         //the first element is already read but need raw data
-                        eleOne.data = ReadElementData(br, eleOne.elementSize);
+                        firstElement.data = ReadElementData(br, firstElement.elementSize);
 
                         //we need to treat it as if it were supposed to be in the table of contents
-                        icnsEles.Add(eleOne);
+                        icnsEles.Add(firstElement);
                 
                         // Without a table of contents, the elements are tried in file order,
                         // as with one. A trailing fragment shorter than 8 bytes makes
                         // ReadUnaligned throw, which ends the load with null.
                         while (br.BaseStream.Position < br.BaseStream.Length)
                         {
-                            ICNSElement tEle = new ICNSElement()
+                            ICNSElement nextElement = new ICNSElement()
                             {
                                 elementType = ReadUnaligned(br.ReadBytes(4)),
                                 elementSize = ReadUnaligned(br.ReadBytes(4)) - ELEMENT_HEADER_SIZE
                             };
 
-                            tEle.data = ReadElementData(br, tEle.elementSize); 
-                            icnsEles.Add(tEle);
+                            nextElement.data = ReadElementData(br, nextElement.elementSize); 
+                            icnsEles.Add(nextElement);
                         }
 
                         //just return the first one we find we can use
