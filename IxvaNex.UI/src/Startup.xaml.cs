@@ -226,9 +226,9 @@ namespace IxvaNex.UI
             if (mainWindowViewModel == null)
                 return false;
 
-            var msg =  MessageBox.Show(string.Empty, "SecureBackup", MessageBoxButton.YesNo, MessageBoxImage.Question, false);
+            var answer = MessageBox.Show(string.Empty, "SecureBackup", MessageBoxButton.YesNo, MessageBoxImage.Question, false);
             // This returns true only when the user does not answer Yes.
-            return !(msg == MessageBoxResult.Yes);
+            return !(answer == MessageBoxResult.Yes);
         }
 
         public bool CheckUpdateApp()

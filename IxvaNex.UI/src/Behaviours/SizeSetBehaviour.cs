@@ -40,9 +40,9 @@ namespace IxvaNex.UI.Behaviours
         private static void HeightPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var behavior = dependencyObject as SizeSetBehaviour;
-            var width    = dependencyPropertyChangedEventArgs.NewValue as double?;
-            if (behavior == null || width == null || behavior.AssociatedObject == null) return;
-            behavior.AssociatedObject.Height = width.Value;
+            var height   = dependencyPropertyChangedEventArgs.NewValue as double?;
+            if (behavior == null || height == null || behavior.AssociatedObject == null) return;
+            behavior.AssociatedObject.Height = height.Value;
         }
     }
 }

@@ -24,17 +24,17 @@ namespace IxvaNex.UI.Behaviours
 
         private static void CurrentUrlPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            var requestString = dependencyPropertyChangedEventArgs.NewValue as Uri;
+            var requestedUri  = dependencyPropertyChangedEventArgs.NewValue as Uri;
             var behavior      = dependencyObject as WebBrowserCurrentUrlBehaviour;
 
             // Skipping a Uri equal to the current Source stops the Navigated handler's write to
             // CurrentUrl from starting the same navigation again.
-            if (behavior == null || requestString == null || behavior.AssociatedObject.Source == requestString)
+            if (behavior == null || requestedUri == null || behavior.AssociatedObject.Source == requestedUri)
             {
                 return;
             }
 
-            behavior.AssociatedObject.Navigate(requestString);
+            behavior.AssociatedObject.Navigate(requestedUri);
         }
 
         public static readonly DependencyProperty UriProperty = DependencyProperty.Register(

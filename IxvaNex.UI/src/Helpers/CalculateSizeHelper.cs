@@ -1,4 +1,5 @@
 using System;
+using ALREVIO.ProgramShell.Helpers;
 
 namespace IxvaNex.UI.Helpers
 {
@@ -17,9 +18,9 @@ namespace IxvaNex.UI.Helpers
 				// The "##.##" format drops trailing zeros, so 2 GB exactly prints "2 GB".
 				itemsSize = string.Format("{0:##.##}", size / 1073741824) + " GB";
 			}
-			else if (size >= 1048576)
+			else if (size >= DirHelper.BytesInMegabyte)
 			{
-				itemsSize = string.Format("{0:##.##}", size / 1048576) + " MB";
+				itemsSize = string.Format("{0:##.##}", size / DirHelper.BytesInMegabyte) + " MB";
 			}
 			else if (size >= 1024)
 			{

@@ -55,17 +55,17 @@ namespace IxvaNex.UI.ViewModels.Controls
         /// <summary>
         /// Walks every subfolder depth-first, listing each parent before its children.
         /// </summary>
-        private static IEnumerable<string> GetDirectories(DirectoryInfo drive)
+        private static IEnumerable<string> GetDirectories(DirectoryInfo directory)
         {
             var list = new List<string>();
             try
             {
                 // Only directories are followed; files returned by the search are filtered out.
-                foreach (var d in drive.GetFileSystemInfos("*", SearchOption.TopDirectoryOnly)
+                foreach (var subdirectory in directory.GetFileSystemInfos("*", SearchOption.TopDirectoryOnly)
                     .Where(item => item.Attributes.HasFlag(FileAttributes.Directory)))
                 {
-                    list.Add(d.FullName);
-                    list.AddRange(GetDirectories(d as DirectoryInfo));
+                    list.Add(subdirectory.FullName);
+                    list.AddRange(GetDirectories(subdirectory as DirectoryInfo));
                 }
             }
             catch (UnauthorizedAccessException)

@@ -84,38 +84,38 @@ namespace IxvaNex.UI.ViewModels.Controls
             }
         }
 
-        protected virtual UpdateFolderResult UpdateFolder(IEnumerable<ITreeViewItem> items1,
-            IEnumerable<ITreeViewItem> items2)
+        protected virtual UpdateFolderResult UpdateFolder(IEnumerable<ITreeViewItem> currentItems,
+            IEnumerable<ITreeViewItem> newItems)
         {
-            items1 = items1.Where(x => x != null);
-            items2 = items2.Where(x => x != null);
+            currentItems = currentItems.Where(x => x != null);
+            newItems = newItems.Where(x => x != null);
             var comparer = new ItemComparer();
             // Both lists are materialized here because the caller changes the collection that
-            // items1 reads from while it walks them.
+            // currentItems reads from while it walks them.
             var result = new UpdateFolderResult
             {
-                RemoveItems = items1.Except(items2, comparer).ToArray(),
-                InsertItems = items2.Except(items1, comparer).ToArray()
+                RemoveItems = currentItems.Except(newItems, comparer).ToArray(),
+                InsertItems = newItems.Except(currentItems, comparer).ToArray()
             };
             // Folders whose child list is null or holds a null entry are not merged recursively.
-            var folders1 = items1.OfType<ITreeViewFolder>()
+            var currentFolders = currentItems.OfType<ITreeViewFolder>()
                 .Where(x => x.Childrens != null && x.Childrens.All(y => y != null));
-            var folders2 = items2.OfType<ITreeViewFolder>()
+            var newFolders = newItems.OfType<ITreeViewFolder>()
                 .Where(x => x.Childrens != null && x.Childrens.All(y => y != null));
 
             // Pairs old and new folders that the comparer treats as equal. The new folder's
             // children are merged into the old folder, which stays in the tree.
-            foreach (var result2 in folders1.Join(folders2, x => (ITreeViewItem)x, x => (ITreeViewItem)x,
-                (folder1, folder2) => new {Folder1 = folder1, Folder2 = folder2}, comparer))
+            foreach (var pair in currentFolders.Join(newFolders, x => (ITreeViewItem)x, x => (ITreeViewItem)x,
+                (currentFolder, newFolder) => new {Current = currentFolder, New = newFolder}, comparer))
             {
-                var result1 = UpdateFolder(result2.Folder1.Childrens, result2.Folder2.Childrens);
-                foreach (var folder in result1.InsertItems)
+                var childResult = UpdateFolder(pair.Current.Childrens, pair.New.Childrens);
+                foreach (var folder in childResult.InsertItems)
                 {
-                    result2.Folder1.Childrens.Add(folder);
+                    pair.Current.Childrens.Add(folder);
                 }
-                foreach (var folder in result1.RemoveItems)
+                foreach (var folder in childResult.RemoveItems)
                 {
-                    result2.Folder1.Childrens.Remove(folder);
+                    pair.Current.Childrens.Remove(folder);
                 }
             }
 

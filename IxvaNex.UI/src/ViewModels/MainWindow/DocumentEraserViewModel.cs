@@ -312,17 +312,13 @@ namespace IxvaNex.UI.ViewModels.MainWindow
         /// </summary>
         private void OnCheckAllCommand(object obj)
         {
-            var temp = new ObservableCollection<Document>();
+            var documents = new ObservableCollection<Document>();
             foreach (var doc in _documentList)
             {
-                string name = doc.Name;
-                string path = doc.Path;
-                bool isDir = doc.IsDirectory;
-                string size = doc.HumanSize;
-                temp.Add(new Document((bool)obj, name, size, path, isDir, doc.Size));
+                documents.Add(new Document((bool)obj, doc.Name, doc.HumanSize, doc.Path, doc.IsDirectory, doc.Size));
             }
             _documentList.Clear();
-            DocumentList = temp;
+            DocumentList = documents;
         }
 
         private void OnCleanCommand(object obj)

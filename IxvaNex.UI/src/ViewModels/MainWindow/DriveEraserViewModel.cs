@@ -345,19 +345,16 @@ namespace IxvaNex.UI.ViewModels.MainWindow
         /// </summary>
         private void OnCheckAllCommand(object obj)
         {
-            var temp = new ObservableCollection<Drive>();
+            var drives = new ObservableCollection<Drive>();
             foreach (var drive in _driveList)
             {
-                string name = drive.Name;
-                string path = drive.FreeSpace;
                 bool selected = !drive.IsSystemDrive && (bool)obj;
-                string size = drive.TotalSize;
-                temp.Add(new Drive(selected, drive.DriveLetter, name, size, drive.TotalSizeBytes, path, drive.FreeSpaceBytes, drive.IsSystemDrive));
+                drives.Add(new Drive(selected, drive.DriveLetter, drive.Name, drive.TotalSize, drive.TotalSizeBytes, drive.FreeSpace, drive.FreeSpaceBytes, drive.IsSystemDrive));
             }
             // The old collection is emptied before a new instance is assigned, so bindings are
             // refreshed by the property change notification.
             _driveList.Clear();
-            DriveList = temp;
+            DriveList = drives;
         }
 
         #endregion //Imp

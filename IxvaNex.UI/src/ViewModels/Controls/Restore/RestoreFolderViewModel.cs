@@ -41,7 +41,7 @@ namespace IxvaNex.UI.ViewModels.Controls.Restore
             // states.
             if (updateChildren && _isChecked.HasValue)
             {
-                var all = GetFiles(Children);
+                var all = GetDescendants(Children);
                 foreach (var child in all)
                 {
                     child.IsChecked = value;
@@ -52,19 +52,19 @@ namespace IxvaNex.UI.ViewModels.Controls.Restore
         /// <summary>
         /// Flattens the whole subtree, putting each folder after its own contents.
         /// </summary>
-        private IEnumerable<RestoreItemViewModel> GetFiles(IEnumerable<RestoreItemViewModel> i)
+        private IEnumerable<RestoreItemViewModel> GetDescendants(IEnumerable<RestoreItemViewModel> items)
         {
             var result = new List<RestoreItemViewModel>();
-            foreach (var x in i)
+            foreach (var item in items)
             {
-                if (x is RestoreFolderViewModel)
+                if (item is RestoreFolderViewModel)
                 {
-                    result.AddRange(GetFiles((x as RestoreFolderViewModel).Children));
-                    result.Add(x);
+                    result.AddRange(GetDescendants((item as RestoreFolderViewModel).Children));
+                    result.Add(item);
                 }
                 else
                 {
-                    result.Add(x);
+                    result.Add(item);
                 }
             }
             return result;

@@ -57,7 +57,7 @@ namespace IxvaNex.UI.ViewModels.Controls.TreeView
                 }
             }
             // A fully ticked folder reports itself alone, not its children.
-            if (IsChecked != null && IsChecked == true)
+            if (IsChecked == true)
             {
                 selectList.Add(this);
                 return selectList;
